@@ -87,7 +87,7 @@ public class VoiceRecognition : MonoBehaviour
         }
 
         // Jumping is allowed only while jumpCounter is 0, which is reset by touching ground; a
-        // "jump" heard in the air stays pending and fires on landing.
+        // "jump" heard in the air waits while the player is in the air and is dropped on landing.
         if (jump == true && jumpCounter == 0)
         {
             rgb.AddForce(new Vector2(0, 250*jumpForceMultiplier));
@@ -97,9 +97,10 @@ public class VoiceRecognition : MonoBehaviour
 
         if (back == true)
         {
-            // Going back uses a fixed slow speed and does not touch runCounter, so a later "run"
-            // keeps adding to the old count.
+            // Going back uses a fixed slow speed and resets runCounter, as "stop" does, so a later
+            // "run" starts again at 3.
             velocity = -1.25f;
+            runCounter = 0;
             gameObject.transform.localScale = new Vector2(-5f, 5f);
             back = false;
             isMoving = true;

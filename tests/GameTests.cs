@@ -61,13 +61,18 @@ public class GameTests
     }
 
     [Fact]
-    public void GoBackWalksLeft()
+    public void GoBackWalksLeftAndRunAfterItStartsAgainAtThree()
     {
         Say("start");
+        Say("run");
+        Say("run");
         Say("run");
         Say("go back");
         Assert.Equal(-1.25f, Velocity.x);
         Assert.Equal(-5f, host.player.transform.localScale.x);
+        Say("run");
+        Assert.Equal(3f, Velocity.x);
+        Assert.Equal(5f, host.player.transform.localScale.x);
     }
 
     [Fact]
