@@ -22,6 +22,7 @@ public class Host
     public Host()
     {
         SceneManager.sceneLoader = Load;
+        KeywordRecognizer.started.Clear();
         Load(0);
     }
 
@@ -50,7 +51,7 @@ public class Host
 
     private void Load(int index)
     {
-        KeywordRecognizer.started.Clear();
+        objects.ForEach(o => o.SendMessage("OnDestroy"));
         objects.Clear();
         if (index == 0)
         {

@@ -31,4 +31,9 @@ public class MenuScreen : MonoBehaviour
     {
         SceneManager.LoadScene(1);
     }
+
+    private void OnDestroy()
+    {
+        keywordRecognizer.Dispose();
+    }
 }

@@ -27,6 +27,11 @@ namespace UnityEngine.Windows.Speech
             started.Add(this);
         }
 
+        public void Dispose()
+        {
+            started.Remove(this);
+        }
+
         // Reports the phrase to each started recognizer that listens for it, and to no other.
         public static void Hear(string phrase)
         {
