@@ -8,7 +8,7 @@ public class VoiceRecognition : MonoBehaviour
 {
     private Dictionary<string, System.Action> actions = new Dictionary<string, System.Action>();
     private KeywordRecognizer keywordRecognizer;
-    private Rigidbody2D rgb;
+    private Rigidbody2D body;
     public Camera camera;
     public Sprite[] walkSprite;
     private SpriteRenderer renderer;
@@ -49,7 +49,7 @@ public class VoiceRecognition : MonoBehaviour
         keywordRecognizer = new KeywordRecognizer(actions.Keys.ToArray());
         keywordRecognizer.OnPhraseRecognized += RecognizedSpeech;
         keywordRecognizer.Start();
-        rgb = GetComponent<Rigidbody2D>();
+        body = GetComponent<Rigidbody2D>();
         isMoving = false;
     }
 
@@ -90,7 +90,7 @@ public class VoiceRecognition : MonoBehaviour
         // "jump" heard in the air waits while the player is in the air and is dropped on landing.
         if (jump == true && jumpCounter == 0)
         {
-            rgb.AddForce(new Vector2(0, 250*jumpForceMultiplier));
+            body.AddForce(new Vector2(0, 250*jumpForceMultiplier));
             jumpCounter += 1;
             jump = false;
         }
@@ -107,12 +107,12 @@ public class VoiceRecognition : MonoBehaviour
         }
         // Horizontal speed is set directly each frame while vertical speed is left to physics, so
         // gravity and the jump force still apply.
-        rgb.velocity = new Vector2(velocity, rgb.velocity.y);
+        body.velocity = new Vector2(velocity, body.velocity.y);
 
-        if (rgb.velocity.y > 1f)
+        if (body.velocity.y > 1f)
         {
             renderer.sprite = jumpSprite;
-        }  else if(rgb.velocity.y < -0.1f)
+        }  else if(body.velocity.y < -0.1f)
         {
             renderer.sprite = fallSprite;
         }
